@@ -9,6 +9,10 @@ namespace GooglePlay
 {
     public class DataService
     {
+        /// <summary>
+        /// The store's address; the collection page and each offer's link are built from it.
+        /// </summary>
+        public static string Loja { get; set; } = "https://play.google.com";
 
         /// <summary>
         /// Returns null on any failure, including network errors and page layout changes.
@@ -20,7 +24,7 @@ namespace GooglePlay
                 var ListaOfertas = new List<Ofertas>();
 
                 var web = new System.Net.WebClient();
-                var url = "https://play.google.com/store/apps/collection/promotion_3002a18_gamesonsale";
+                var url = Loja + "/store/apps/collection/promotion_3002a18_gamesonsale";
                 web.Encoding = System.Text.Encoding.UTF8;
                 var result = await web.DownloadStringTaskAsync(url);
                 var doc = new HtmlDocument();
@@ -41,7 +45,7 @@ namespace GooglePlay
                     if (Titulo != null)
                     {
                         // The href is site-relative, so the store host is prepended.
-                        Oft.Link = "https://play.google.com" + Titulo.Attributes["href"].Value.Trim();
+                        Oft.Link = Loja + Titulo.Attributes["href"].Value.Trim();
                         // Throws if the name div is missing inside the link, which discards the
                         // whole list.
                         Oft.Nome = Titulo.SelectSingleNode(".//div[@class='WsMG1c nnK0zc']").InnerText.ToString().Trim();
