@@ -23,7 +23,7 @@ namespace GooglePlay
             {
                 var ListaOfertas = new List<Ofertas>();
 
-                var web = new System.Net.WebClient();
+                using var web = new System.Net.WebClient();
                 var url = Loja + "/store/apps/collection/promotion_3002a18_gamesonsale";
                 web.Encoding = System.Text.Encoding.UTF8;
                 var result = await web.DownloadStringTaskAsync(url);

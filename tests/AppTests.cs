@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using GooglePlay;
 using GooglePlay.Host;
@@ -48,9 +49,9 @@ public class AppTests
         return endereco;
     }
 
-    static string Rodar(string entrada, string loja)
+    static string Rodar(string entrada, string loja, StringWriter saida = null)
     {
-        var saida = new StringWriter();
+        saida ??= new StringWriter();
         Console.SetOut(saida);
         Console.SetIn(new StringReader(entrada));
         Program.Main(new[] { loja });
@@ -73,6 +74,21 @@ public class AppTests
         Assert.Contains("[banner MediumRectangle]", saida);
         Assert.Contains(Anuncio, saida);
         Assert.Contains(Alerta, saida);
+
+        // A store that answers only once the page is shown: the start does not wait for it.
+        var parada = new TcpListener(IPAddress.Loopback, 0);
+        parada.Start();
+        var escrita = new StringWriter();
+        var mostrouAntes = Task.Run(() =>
+        {
+            using (parada.AcceptTcpClient())
+            {
+                parada.Stop();
+                return SpinWait.SpinUntil(() => { lock (Console.Out) return escrita.ToString().Contains("[banner MediumRectangle]"); }, 10000);
+            }
+        });
+        Rodar("", "http://" + parada.LocalEndpoint, escrita);
+        Assert.True(mostrouAntes.Result);
     }
 
     [Fact]
@@ -96,6 +112,10 @@ public class AppTests
         var toques = saida.Substring(saida.LastIndexOf("----------\n") + 11);
         Assert.Equal(Anuncio + "\n[browser opens] " + loja + "/store/apps/details?id=com.exemplo.xadrez\n"
             + Anuncio + "\n[browser opens] " + loja + "/store/apps/details?id=com.exemplo.corrida\n", toques);
+
+        // An offer without a title link: the tap shows the ad and opens nothing.
+        saida = Rodar("1\n", Servir("<html><body><div class='ZmHEEd '><div class='ImZGtf mpg5gc'></div></div></body></html>"));
+        Assert.EndsWith("----------\n" + Anuncio + "\n", saida.Replace("\r", ""));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the phone's platform services, which Forms.Init sets on a real device, and for
 // its system resources, which Application asks DependencyService for.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -44,6 +45,14 @@ namespace GooglePlay.Host
         public void OpenUriAction(Uri uri) => throw new NotSupportedException();
         public void QuitApplication() => throw new NotSupportedException();
         public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
+    }
+
+    // The phone's UI thread: what is posted to it waits here until the host's main thread runs it.
+    class UiThread : SynchronizationContext
+    {
+        public readonly BlockingCollection<Action> Fila = new BlockingCollection<Action>();
+
+        public override void Post(SendOrPostCallback d, object state) => Fila.Add(() => d(state));
     }
 
     // The app's storage, in a folder under the machine's temporary folder.

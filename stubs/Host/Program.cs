@@ -1,8 +1,10 @@
 // Stand-in for the phone: does the platform's part (as Forms.Init would), prints the page as text
-// and taps image N for each number N read from standard input.
+// (again when its content changes) and, once it has loaded, taps image N for each number N read
+// from standard input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -10,11 +12,18 @@ namespace GooglePlay.Host
 {
     public static class Program
     {
+        // Set once the page has shown an alert.
+        static bool alertou;
+
         static Program()
         {
             Device.PlatformServices = new PlatformServices();
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Program), Page.AlertSignalName,
-                (page, alert) => Console.WriteLine($"{alert.Title}: {alert.Message} [{alert.Cancel}]"));
+                (page, alert) =>
+                {
+                    Console.WriteLine($"{alert.Title}: {alert.Message} [{alert.Cancel}]");
+                    alertou = true;
+                });
         }
 
         public static void Main(string[] args)
@@ -24,12 +33,27 @@ namespace GooglePlay.Host
                 DataService.Loja = args[0];
             }
 
-            var page = ((NavigationPage)new App().MainPage).CurrentPage;
+            var ui = new UiThread();
+            SynchronizationContext.SetSynchronizationContext(ui);
+            alertou = false;
+            var page = (ContentPage)((NavigationPage)new App().MainPage).CurrentPage;
             var images = new List<Image>();
             Console.WriteLine(page.Title);
-            Print(((ContentPage)page).Content, images);
-            // As a renderer does; DisplayAlert waits for it.
+            Print(page.Content, images);
+            // As a renderer does: DisplayAlert waits for it, and a new content is shown.
             page.IsPlatformEnabled = true;
+            page.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(page.Content))
+                {
+                    Print(page.Content, images);
+                }
+            };
+            // The UI thread's work runs until the page shows its offers or an alert; taps come after.
+            while (!alertou && !(page.Content is ScrollView))
+            {
+                ui.Fila.Take()();
+            }
 
             string line;
             while ((line = Console.ReadLine()) != null)
