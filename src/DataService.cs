@@ -48,13 +48,13 @@ namespace GooglePlay
                         Oft.Link = Loja + Titulo.Attributes["href"].Value.Trim();
                         // Throws if the name div is missing inside the link, which discards the
                         // whole list.
-                        Oft.Nome = Titulo.SelectSingleNode(".//div[@class='WsMG1c nnK0zc']").InnerText.ToString().Trim();
+                        Oft.Nome = Titulo.SelectSingleNode(".//div[@class='WsMG1c nnK0zc']").InnerText.Trim();
                     }
 
                     var subTitulo = item.SelectSingleNode(".//div[@class='k6AFYd']//div[@class='bQVA0c']//a[@class='mnKHRc']");
                     if (subTitulo != null)
                     {
-                        Oft.SubTitulo = subTitulo.InnerText.ToString().Trim();
+                        Oft.SubTitulo = subTitulo.InnerText.Trim();
                     }
 
                     var PrecoDe = item.SelectSingleNode(".//div[@class='LCATme']");
@@ -90,8 +90,7 @@ namespace GooglePlay
                 // Hides a loading dialog on success only; the catch path leaves it visible.
                 UserDialogs.Instance.HideLoading();
 
-                // Task.FromResult wraps a value already in hand, so this await finishes at once.
-                return await Task.FromResult(ListaOfertas);
+                return ListaOfertas;
             }
             catch (Exception)
             {
