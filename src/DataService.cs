@@ -57,15 +57,15 @@ namespace GooglePlay
                         Oft.SubTitulo = subTitulo.InnerText.Trim();
                     }
 
-                    var PrecoDe = item.SelectSingleNode(".//div[@class='LCATme']");
+                    var Precos = item.SelectSingleNode(".//div[@class='LCATme']");
 
-                    if (PrecoDe != null)
+                    if (Precos != null)
                     {
                         // Old price falls back to an empty string.
-                        Oft.PrecoDe = PrecoDe.SelectSingleNode(".//span[@class='SUZt4c djCuy']") != null ? PrecoDe.SelectSingleNode(".//span[@class='SUZt4c djCuy']").InnerText : "";
+                        Oft.PrecoDe = Precos.SelectSingleNode(".//span[@class='SUZt4c djCuy']") != null ? Precos.SelectSingleNode(".//span[@class='SUZt4c djCuy']").InnerText : "";
 
                         // New price falls back to "R$ 0,00" when its span is missing.
-                        Oft.PrecoPor = PrecoDe.SelectSingleNode(".//span[@class='VfPpfd ZdBevf i5DZme']") != null ? PrecoDe.SelectSingleNode(".//span[@class='VfPpfd ZdBevf i5DZme']").InnerText : "R$ 0,00";
+                        Oft.PrecoPor = Precos.SelectSingleNode(".//span[@class='VfPpfd ZdBevf i5DZme']") != null ? Precos.SelectSingleNode(".//span[@class='VfPpfd ZdBevf i5DZme']").InnerText : "R$ 0,00";
                     }
 
 
